@@ -36,7 +36,7 @@ public class Ant : MonoBehaviour
         float angle = Mathf.Atan2(velocity.y, velocity.x) * Mathf.Rad2Deg;
         transform.SetPositionAndRotation(position, Quaternion.Euler(0, 0, angle));
 
-        forward = transform.position + transform.right;
+        forward = transform.right;
 
         HandleFood();
     }
