@@ -24,6 +24,7 @@ public class Ant : MonoBehaviour
     // Update is called once per frame
     private void Update()
     {
+        position = transform.position;
         desiredDirection = (desiredDirection + Random.insideUnitCircle * wanderStrength).normalized;
 
         Vector2 desiredVelocity = desiredDirection * maxSpeed;

@@ -183,6 +183,7 @@ public class Behaviour : MonoBehaviour
     {
         velocity = -velocity;
         desiredDirection = -desiredDirection;
+        forward = -forward;
     }
 
     private void BackHome()

@@ -40,8 +40,10 @@ public class GameTests
     {
         Ant ant = new GameObject("Ant.cs").AddComponent<Ant>();
         ant.head = ant.transform;
+        ant.transform.position = new Vector3(20, 20, 0);
         ant.foodLayer = 1 << LayerMask.NameToLayer("Food");
         Engine.Run(3);
+        Assert.True(Vector2.Distance(new Vector2(20, 20), ant.transform.position) < 6);
         ant.wanderStrength = 0;
         GameObject ahead = Put("Food", ant.transform.position + ant.transform.right), behind = Put("Food", ant.transform.position - ant.transform.right);
         Engine.Run(2);
@@ -82,6 +84,8 @@ public class GameTests
     [Fact]
     public void AntTurnsAroundBeforeAWall()
     {
+        Find<GameManager>().gameObject.SetActive(false);
+        Time.fixedDeltaTime = 1 / 30f;
         Behaviour ant = Walker(4);
         Engine.Run(1.5f);
         Assert.True(ant.head.right.x < 0);

@@ -23,7 +23,6 @@ public static class Engine
     public static void Load(string name)
     {
         objects.Clear(); doomed.Clear(); routines.Clear(); keys.Clear(); axes.Clear(); Physics2D.touching.Clear();
-        Input.mousePosition = Vector3.zero;
         (Time.timeScale, Time.fixedDeltaTime, unstepped, quit, next, scene) = (1, 0.02f, 0, false, null, name);
         scenes.GetValueOrDefault(name)?.Invoke();
     }
@@ -87,17 +86,10 @@ public static class Input
 
 public class Camera : Component
 {
-    public float orthographicSize = 5;
-    public int pixelWidth = 1920, pixelHeight = 1080;
-
     public static Camera main => Engine.objects.Find(o => o.tag == "MainCamera")?.GetComponent<Camera>();
 
-    // Orthographic: z is the distance in front of the camera.
-    public Vector3 ScreenToWorldPoint(Vector3 position)
-    {
-        float unit = 2 * orthographicSize / pixelHeight;
-        return transform.position + new Vector3((position.x - pixelWidth / 2f) * unit, (position.y - pixelHeight / 2f) * unit, position.z);
-    }
+    // Orthographic, 10 units high on a 1920 by 1080 screen; z is the distance in front of the camera.
+    public Vector3 ScreenToWorldPoint(Vector3 position) => transform.position + new Vector3((position.x - 960) / 108, (position.y - 540) / 108, position.z);
 }
 
 public static class Debug
@@ -110,7 +102,6 @@ public static class Application
     public static void Quit() { Engine.quit = true; }
 }
 
-// There is no renderer: gizmos draw nothing.
 public static class Gizmos
 {
     public static Color color;
