@@ -57,7 +57,7 @@ public class Behaviour : MonoBehaviour
 
     private void Start()
     {
-        myLayer = gameObject.transform.gameObject.layer;
+        myLayer = gameObject.layer;
         hasFood = false;
         takenFoodLayer = LayerMask.NameToLayer("TakenFood");
     }
@@ -110,17 +110,17 @@ public class Behaviour : MonoBehaviour
         if (direction == 0)
         {
             //Go left
-            return (leftDirection.transform.position - gameObject.transform.position).normalized;
+            return (leftDirection.transform.position - transform.position).normalized;
         }
         else if (direction == 1)
         {
             //Forward
-            return (centerDirection.transform.position - gameObject.transform.position).normalized;
+            return (centerDirection.transform.position - transform.position).normalized;
         }
         else if (direction == 2)
         {
             //Right
-            return (rightDirection.transform.position - gameObject.transform.position).normalized;
+            return (rightDirection.transform.position - transform.position).normalized;
         }
 
         return Vector2.zero;
