@@ -33,8 +33,7 @@ public class AntSpawner : MonoBehaviour
         yield return new WaitForSeconds(2f);
         for (int i = 0; i < amount; i++)
         {
-            Vector3 spawnpoint = transform.position;
-            Instantiate(ant, spawnpoint, Quaternion.identity);
+            Instantiate(ant, transform.position, Quaternion.identity);
         }
     }
 }

@@ -23,7 +23,6 @@ public class Behaviour : MonoBehaviour
     [SerializeField] private GameObject NestPheromone;
     [SerializeField] private GameObject FoodPheromone;
     private bool hasFood = false;
-    private GameObject tmpObj;
     float time = 0f;
     private LayerMask myLayer;
 
@@ -260,8 +259,7 @@ public class Behaviour : MonoBehaviour
 
         if (time >= 0.2f)
         {
-            Vector3 position = head.position;
-            tmpObj = Instantiate(pheromone, position, Quaternion.identity);
+            Instantiate(pheromone, head.position, Quaternion.identity);
             time -= 0.2f;
         }
     }

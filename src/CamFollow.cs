@@ -18,7 +18,6 @@ public class CamFollow : MonoBehaviour
     {
         if (ant == null) { return; }
 
-        Vector3 mover = Vector3.Lerp(transform.position, ant.position + offset, smoothing);
-        transform.position = mover;
+        transform.position = Vector3.Lerp(transform.position, ant.position + offset, smoothing);
     }
 }
