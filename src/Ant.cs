@@ -29,7 +29,7 @@ public class Ant : MonoBehaviour
 
         Vector2 desiredVelocity = desiredDirection * maxSpeed;
         Vector2 desiredSteeringForce = (desiredVelocity - velocity) * steerStrength;
-        Vector2 acceleration = Vector2.ClampMagnitude(desiredSteeringForce, steerStrength) / 1f;
+        Vector2 acceleration = Vector2.ClampMagnitude(desiredSteeringForce, steerStrength);
 
         velocity = Vector2.ClampMagnitude(velocity + acceleration * Time.deltaTime, maxSpeed);
         position += velocity * Time.deltaTime;
